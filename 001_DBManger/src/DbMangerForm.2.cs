@@ -3,7 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using DevExpress.XtraEditors;
 using DevExpress.XtraLayout;
@@ -50,6 +50,9 @@ namespace DBManger
             // The name comes from the current parameter count, so names run @p0, @p1 and so on in
             // the order values are added. The VALUES list must be built in that same order.
             string name = "@p" + cmd.Parameters.Count;
+            // A MySqlDateTime would be sent as its culture's text, which the server may not read.
+            if (value is MySql.Data.Types.MySqlDateTime && ((MySql.Data.Types.MySqlDateTime)value).IsValidDateTime)
+                value = ((MySql.Data.Types.MySqlDateTime)value).GetDateTime();
             cmd.Parameters.AddWithValue(name, value);
             return name;
         }
@@ -122,10 +125,11 @@ namespace DBManger
                             }
                             object row = dr[colName];
                             string type = dt.Columns[i].DataType.ToString();
-                            // Strings and MySqlDateTime values are always sent as text, so an
-                            // empty string stays empty rather than becoming NULL. Zero dates are
-                            // read back thanks to Allow Zero Datetime in the connection string.
-                            if (type == "System.String" || type == "MySql.Data.Types.MySqlDateTime")
+                            // Strings are always sent as text, so an empty string stays empty rather
+                            // than becoming NULL. Dates go as values, and a missing one as NULL;
+                            // zero dates are read back thanks to Allow Zero Datetime in the
+                            // connection string.
+                            if (type == "System.String")
                             {
                                 sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
                             }
@@ -185,9 +189,7 @@ namespace DBManger
             // payment and detail imports need it to point their foreign keys at the new row.
             DataTable dtID = new DataTable();
             dtID.TableName = "tempSaleDay";
-            // The ID column is short, so an ID above 32767 fails on assignment. That error is
-            // swallowed and the row is missed from the map.
-            dtID.Columns.Add("SaleDay_ID", typeof(short));
+            dtID.Columns.Add("SaleDay_ID", typeof(int));
             dtID.Columns.Add("SaleDay_BilleCode", typeof(string));
             string user = iniHelper.ReadString("Mysql", "User", "root");
             string pass = iniHelper.ReadString("Mysql", "Pwd", "");
@@ -229,7 +231,7 @@ namespace DBManger
                             }
                             object row = dr[colName];
                             string type = dt.Columns[i].DataType.ToString();
-                            if (type == "System.String" || type == "MySql.Data.Types.MySqlDateTime")
+                            if (type == "System.String")
                             {
                                 sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
                             }
@@ -350,7 +352,7 @@ namespace DBManger
                                 }
                                 object row = dr[colName];
                                 string type = dt.Columns[i].DataType.ToString();
-                                if (type == "System.String" || type == "MySql.Data.Types.MySqlDateTime")
+                                if (type == "System.String")
                                 {
 
                                     sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
@@ -455,7 +457,7 @@ namespace DBManger
                                 }
                                 object row = dr[colName];
                                 string type = dt.Columns[i].DataType.ToString();
-                                if (type == "System.String" || type == "MySql.Data.Types.MySqlDateTime")
+                                if (type == "System.String")
                                 {
                                     sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
                                 }
@@ -548,7 +550,7 @@ namespace DBManger
             ZipFile(strFile[0], strFile[1]);
             // The export time is saved here. After a successful upload, that stored value becomes
             // the cutoff for marking rows as sent.
-            iniHelper.WriteString("DBUPLOAD", "UPTIME", DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString());
+            iniHelper.WriteString("DBUPLOAD", "UPTIME", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             // The returned folder is deleted by UploadDb once the upload has been tried.
             return strFile[0];
         }
@@ -576,10 +578,10 @@ namespace DBManger
                     // memory and by int array length.
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
-                    // The entry name is the path after the root folder's last backslash. The root
-                    // ends with a separator, so files sit at the top of the archive and subfolders
-                    // keep their relative paths.
-                    string tempfile = file.Substring(staticFile.LastIndexOf("\\") + 1);
+                    // The entry name is the path after the root folder, which ends with a
+                    // separator, so files sit at the top of the archive and subfolders keep their
+                    // relative paths.
+                    string tempfile = file.Substring(staticFile.Length);
 
                     ZipEntry entry = new ZipEntry(tempfile);
 
@@ -705,16 +707,15 @@ namespace DBManger
                 string conn = string.Format("server={0};uid={1};password={2};connection timeout=80000;database={3};charset=utf8;Allow Zero Datetime=true", host, user, pass, "kirin_res");
                 // The cutoff is the export time saved by MakeDBForUpload. If none was saved, the
                 // current time is used.
-                string sUPTime = iniHelper.ReadString("DBUPLOAD", "UPTIME", DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString());
+                string sUPTime = iniHelper.ReadString("DBUPLOAD", "UPTIME", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 string sUPTimeSql = EscapeSql(sUPTime);
                 MySqlConnection myConnection = new MySqlConnection(conn);
                 myConnection.Open();
                 try
                 {
                     MySqlTransaction trans = myConnection.BeginTransaction();
-                    // Rows are marked by sale time compared as text against a long date string,
-                    // not by which rows were exported. What counts as earlier depends on string
-                    // formats matching.
+                    // Rows are marked by sale time against the export time, not by which rows were
+                    // exported.
                     MySQLHelper.ExecuteNonQuery(trans, System.Data.CommandType.Text, "update saleday set SaleDay_UpTime='" + sUPTimeSql + "' "
          + " where  SaleDay_SaleTime<='" + sUPTimeSql + "'");
                     // Details and payments are marked through a join to their sale. All three
@@ -742,6 +743,42 @@ namespace DBManger
 
         }
         #endregion
+
+        private void SetFtpClientForUpload()
+        {
+            FtpClient = new FTPclient(ShopServerText.Text, "anonymous", "");
+            FtpClient.OnUploadProgressChanged += FtpClient_OnUploadProgressChanged;
+            FtpClient.OnUploadCompleted += FtpClient_OnUploadCompleted;
+            FtpClient.OnNewMessageReceived += FtpClient_OnNewMessageReceived;
+        }
+
+        private void SetFtpClientFordownLoad()
+        {
+            FtpDownLoad = new FTPclient(ShopServerText.Text, "anonymous", "");
+            FtpDownLoad.OnDownloadProgressChanged += FtpClient_OnDownloadProgressChanged;
+            FtpDownLoad.OnDownloadCompleted += FtpClient_OnDownloadCompleted;
+            FtpDownLoad.OnNewMessageReceived += FtpClient_OnNewMessageReceived;
+        }
+
+        /// <summary>
+        /// 解压下载的数据包并导入：先导入主单据，其新ID对照表再交给付款方式与销售明细
+        /// </summary>
+        private void ExportDB()
+        {
+            string dir = System.Environment.CurrentDirectory + "/download/" + Path.GetFileNameWithoutExtension(DownFile);
+            new FastZip().ExtractZip(System.Environment.CurrentDirectory + "/download/" + DownFile, dir, "");
+            DataTable dtID = InsertBatchForSaleDay(ReadXmlTable(dir, "saleday"));
+            InsertBatchForSaleDayPayMent(ReadXmlTable(dir, "saledaypayment"), dtID);
+            InsertBatchForSaleDayDetaille(ReadXmlTable(dir, "saledaydetaille"), dtID);
+            InsertBatchForReceivedpay(ReadXmlTable(dir, "receivedpay"));
+        }
+
+        private static DataTable ReadXmlTable(string dir, string name)
+        {
+            DataTable dt = new DataTable();
+            dt.ReadXml(dir + "/" + name + ".xml");
+            return dt;
+        }
 
         public void DownloadFile(string username)
         {
@@ -839,6 +876,11 @@ namespace DBManger
                 {
                 }
             }
+        }
+
+        private void ManuelUpLoadBtn_Click(object sender, EventArgs e)
+        {
+            UploadDb();
         }
 
         private void ManuelDownload_Click(object sender, EventArgs e)

@@ -218,6 +218,14 @@ namespace DBManger
         public FTPclient FtpClient;
         public FTPclient FtpDownLoad;
         /// <summary>
+        /// The program's settings: [Mysql] Host, User and Pwd, and the last export time.
+        /// </summary>
+        private CoreLib.IniHelper iniHelper = new CoreLib.IniHelper("config.ini", 0);
+        /// <summary>
+        /// Set while a download runs, so that a second one does not start.
+        /// </summary>
+        private bool DownHappened = false;
+        /// <summary>
         /// This holds the last message row added, and it is null until the first message. Code that
         /// reuses it must not assume it exists.
         /// </summary>
