@@ -3,7 +3,6 @@
 # the schema loaded), the FTP server and the printer, builds the solution and runs all the tests.
 set -e
 cd "$(dirname "$0")/.."
-ROOT=$PWD
 bash scripts/services.sh
 dotnet build BackOffice.sln -v q -nologo
 if [ -z "$DISPLAY" ]; then
@@ -11,11 +10,13 @@ if [ -z "$DISPLAY" ]; then
   export DISPLAY=:99
   sleep 1
 fi
-# The tests run in a folder of their own: the programs write upload/, download/, PDAPrint/ and WX/TXT/ there.
-rm -rf run/tests && mkdir -p run/tests && cd run/tests
+# The runner is copied beside the tests: that folder is then the programs' folder and the current
+# one, where they write upload/, download/, PDAPrint/ and WX/TXT/.
+cd tests/bin/Debug/net48
+cp "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/"* .
+rm -rf upload download PDAPrint WX
 set +e
-MONO_IOMAP=all mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-  "$ROOT/tests/bin/Debug/net48/Tests.dll" -noappdomain -parallel none | tee xunit.log
+MONO_IOMAP=all mono xunit.console.exe Tests.dll -noappdomain -parallel none | tee xunit.log
 rc=${PIPESTATUS[0]}
 sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' xunit.log |
   { read total errors failed skipped; echo "$((total - failed - skipped)) passed, $((failed + errors)) failed, $skipped skipped"; }

@@ -538,7 +538,7 @@ namespace PDAPrint
 					{
 						if (dt.Rows.Count > 0)
 						{
-							string xml = XmlDbHelper.CDataToXml(dt);
+							string xml = CDataToXml(dt);
 							xml = xml.Replace(".CF", "");
 							xml = xml.Replace("6.3.4.0", "5.2.3.0");
 							xml = xml.Replace("c5687fc88969c44d", "C5651C208C0D6444");
@@ -779,7 +779,7 @@ namespace PDAPrint
 						sysmodel.TableInfo=new TableInfo();
 						sysmodel.TableInfo.UrgeArticleID=stockid;
 						sysmodel.TableInfo.BilleTable = ClassFactory.MainFormDbLogicHelper.QueryListById("Mainform_SelectStockForKitchen", DateTime.Now, DateTime.Now, salecommid).Tables[0].DefaultView;
-							string xml = XmlDbHelper.CDataToXml(sysmodel.TableInfo.BilleTable.Table);
+							string xml = CDataToXml(sysmodel.TableInfo.BilleTable.Table);
 							xml = xml.Replace(".CF", "");
 							xml = xml.Replace("6.3.4.0", "5.2.3.0");
 							xml = xml.Replace("c5687fc88969c44d", "C5651C208C0D6444");

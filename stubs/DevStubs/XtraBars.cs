@@ -65,10 +65,6 @@ namespace DevExpress.XtraBars
 
     public class BarLargeButtonItem : BarItem
     {
-        public BarLargeButtonItem()
-        {
-            Button.TextImageRelation = TextImageRelation.ImageAboveText;
-        }
     }
 
     public class BarDockControl : Control
@@ -147,6 +143,8 @@ namespace DevExpress.XtraBars
         {
             ToolStrip strip = new ToolStrip();
             strip.Dock = DockStyle.Top;
+            if (MainMenu.OptionsBar.MultiLine)
+                strip.LayoutStyle = ToolStripLayoutStyle.Flow;
             foreach (LinkPersistInfo link in MainMenu.LinksPersistInfo)
                 strip.Items.Add(link.Item.Button);
             Form.Controls.Add(strip);

@@ -2,14 +2,33 @@
 // registry). Each type is the plain Windows Forms control it stands for, with only the members called.
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
+    /// <summary>
+    /// Keeps the client size the designer sets, as Windows does when the border style is set after it
+    /// (Mono keeps the outer size instead, and the docked controls then cover the labels).
+    /// </summary>
     public class XtraForm : Form
     {
+        private Size designedClientSize;
+
+        protected override void SetClientSizeCore(int x, int y)
+        {
+            base.SetClientSizeCore(x, y);
+            designedClientSize = new Size(x, y);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            if (ClientSize != designedClientSize && !designedClientSize.IsEmpty)
+                ClientSize = designedClientSize;
+            base.OnLoad(e);
+        }
     }
 
     public class SimpleButton : Button
