@@ -12,7 +12,10 @@ namespace CoreLib
 
         public static void WriteToTxtFile(string path, string[] lines)
         {
-            File.WriteAllText(path, string.Join("\r\n", lines) + "\r\n", Gb2312);
+            StringBuilder sb = new StringBuilder();
+            foreach (string line in lines)
+                sb.Append(line).Append("\r\n");
+            File.WriteAllText(path, sb.ToString(), Gb2312);
         }
 
         public static string ReadFromTxtFile(string path)

@@ -1119,6 +1119,7 @@ namespace PDAPrint
                     SendMessage(Wx_Handle, WM_H, WM_CLOSE, WM_CLOSE);
                     KillWM();
                     this.DCBStatus.Text = "点菜宝退出成功。";
+                    this.Wx_Handle = 0;
                 }
 			}
 			ChageIcoDCB();
