@@ -5,18 +5,16 @@ set -e
 cd "$(dirname "$0")/.."
 bash scripts/services.sh
 dotnet build BackOffice.sln -v q -nologo
-if [ -z "$DISPLAY" ]; then
-  Xvfb :99 -screen 0 1024x768x24 >/dev/null 2>&1 &
-  export DISPLAY=:99
-  sleep 1
-fi
 # The runner is copied beside the tests: that folder is then the programs' folder and the current
 # one, where they write upload/, download/, PDAPrint/ and WX/TXT/.
 cd tests/bin/Debug/net48
 cp "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/"* .
 rm -rf upload download PDAPrint WX
 set +e
-MONO_IOMAP=all mono xunit.console.exe Tests.dll -noappdomain -parallel none | tee xunit.log
+# The windows need an X display: a free one of Xvfb's when none is set.
+X=()
+[ -n "$DISPLAY" ] || X=(xvfb-run -a -s "-screen 0 1024x768x24")
+MONO_IOMAP=all "${X[@]}" mono xunit.console.exe Tests.dll -noappdomain -parallel none | tee xunit.log
 rc=${PIPESTATUS[0]}
 sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' xunit.log |
   { read total errors failed skipped; echo "$((total - failed - skipped)) passed, $((failed + errors)) failed, $skipped skipped"; }
