@@ -148,8 +148,8 @@ namespace Tests
             Assert.Equal(new[] { "D1", "D2" }, sales.Rows.Cast<DataRow>().Select(r => r[1].ToString()));
             foreach (DataRow sale in sales.Rows)
             {
-                Assert.Equal(2L, Db.Scalar("select count(*) from saledaydetaille where SaleDayDetaille_SaleDayID=" + sale[0]));
-                Assert.Equal(1L, Db.Scalar("select count(*) from saledaypayment where SaleDayPayMent_SaleDayID=" + sale[0]));
+                Assert.Equal(2L, Db.Scalar("select count(*) from saledaydetaille where SaleDayDetaille_SaleDayID=@p0", sale[0]));
+                Assert.Equal(1L, Db.Scalar("select count(*) from saledaypayment where SaleDayPayMent_SaleDayID=@p0", sale[0]));
             }
             Assert.Equal(1L, Db.Scalar("select count(*) from receivedpay where ReceivedPay_Code='R9'"));
 
@@ -194,9 +194,9 @@ namespace Tests
             Assert.Equal(2L, Db.Scalar("select count(*) from saleday"));
             object newId = Db.Scalar("select SaleDay_ID from saleday where SaleDay_BilleCode='NEW'");
             Assert.Equal(newId, map.Rows[0]["SaleDay_ID"]);
-            Assert.Equal(1L, Db.Scalar("select count(*) from saledaypayment where SaleDayPayMent_SaleDayID=" + newId));
+            Assert.Equal(1L, Db.Scalar("select count(*) from saledaypayment where SaleDayPayMent_SaleDayID=@p0", newId));
             Assert.Equal(3L, Db.Scalar("select count(*) from saledaydetaille"));
-            Assert.Equal(1L, Db.Scalar("select count(*) from saledaydetaille where SaleDayDetaille_SaleDayID=" + newId));
+            Assert.Equal(1L, Db.Scalar("select count(*) from saledaydetaille where SaleDayDetaille_SaleDayID=@p0", newId));
         }
     }
 }

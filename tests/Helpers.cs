@@ -75,28 +75,25 @@ namespace Tests
     {
         public const string Conn = "server=127.0.0.1;uid=root;password=;database=kirin_res;charset=utf8";
 
+        /// <summary>Runs sql with the values as @p0, @p1, ...</summary>
         public static void Exec(string sql, params object[] values)
         {
-            using (MySqlConnection c = new MySqlConnection(Conn))
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                cmd.ExecuteNonQuery();
-            }
+            Rows(sql, values);
         }
 
-        public static DataTable Rows(string sql)
+        public static DataTable Rows(string sql, params object[] values)
         {
+            MySqlDataAdapter adapter = new MySqlDataAdapter(sql, Conn);
+            for (int i = 0; i < values.Length; i++)
+                adapter.SelectCommand.Parameters.AddWithValue("@p" + i, values[i]);
             DataTable dt = new DataTable();
-            new MySqlDataAdapter(sql, Conn).Fill(dt);
+            adapter.Fill(dt);
             return dt;
         }
 
-        public static object Scalar(string sql)
+        public static object Scalar(string sql, params object[] values)
         {
-            return Rows(sql).Rows[0][0];
+            return Rows(sql, values).Rows[0][0];
         }
 
         /// <summary>Empties every table.</summary>
