@@ -37,19 +37,14 @@ namespace DBManger
             {
                 FtpWebRequest request = Open(remotePath, WebRequestMethods.Ftp.UploadFile);
                 long total = new FileInfo(localFile).Length;
-                long sent = 0;
                 using (FileStream fs = File.OpenRead(localFile))
                 using (Stream rs = request.GetRequestStream())
                 {
-                    byte[] buffer = new byte[8192];
-                    int n;
-                    while ((n = fs.Read(buffer, 0, buffer.Length)) > 0)
+                    Copy(fs, rs, sent =>
                     {
-                        rs.Write(buffer, 0, n);
-                        sent += n;
                         if (OnUploadProgressChanged != null)
                             OnUploadProgressChanged(this, new UploadProgressChangedArgs(sent, total));
-                    }
+                    });
                 }
                 Report((FtpWebResponse)request.GetResponse());
             }
@@ -73,20 +68,15 @@ namespace DBManger
                 Directory.CreateDirectory(Path.GetDirectoryName(localFile));
                 FtpWebRequest request = Open(remoteFile, WebRequestMethods.Ftp.DownloadFile);
                 FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                long got = 0;
                 using (Stream rs = response.GetResponseStream())
                 using (FileStream fs = File.Create(localFile))
                 {
-                    byte[] buffer = new byte[8192];
-                    int n;
-                    while ((n = rs.Read(buffer, 0, buffer.Length)) > 0)
+                    Copy(rs, fs, got =>
                     {
-                        fs.Write(buffer, 0, n);
-                        got += n;
                         // The server may not tell the size up front; then the bytes so far stand for it.
                         if (OnDownloadProgressChanged != null)
                             OnDownloadProgressChanged(this, new DownloadProgressChangedArgs(got, Math.Max(got, response.ContentLength)));
-                    }
+                    });
                 }
                 Report(response);
             }
@@ -110,6 +100,22 @@ namespace DBManger
         {
             if (_Request != null)
                 _Request.Abort();
+        }
+
+        /// <summary>
+        /// Copies the stream, telling the bytes copied so far after each block.
+        /// </summary>
+        private static void Copy(Stream from, Stream to, Action<long> progress)
+        {
+            byte[] buffer = new byte[8192];
+            long copied = 0;
+            int n;
+            while ((n = from.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                to.Write(buffer, 0, n);
+                copied += n;
+                progress(copied);
+            }
         }
 
         /// <summary>

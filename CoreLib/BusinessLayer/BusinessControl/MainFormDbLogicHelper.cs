@@ -58,7 +58,7 @@ namespace CoreLib.BusinessLayer.BusinessControl
         /// </summary>
         public DataSet SelectSaleDetaille(int hallId, int tableId)
         {
-            DataTable command = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", hallId, tableId).Tables[0];
+            DataTable command = Db.Call("Salecommand_SelectCommandIDForomHallAndTable", hallId, tableId).Tables[0];
             int commandId = command.Rows.Count > 0 ? Convert.ToInt32(command.Rows[0]["SaleCommand_ID"]) : 0;
             DataSet lines = QueryListById("Mainform_SelectStockForKitchen", DateTime.Now, DateTime.Now, commandId);
             foreach (DataRow dr in lines.Tables[0].Select("SaleCommandDetaille_TicketStatus<>1"))
