@@ -10,6 +10,8 @@ dotnet build BackOffice.sln -v q -nologo
 cd tests/bin/Debug/net48
 cp "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/"* .
 rm -rf upload download PDAPrint WX
+# The base station stand-in beside the programs, as in their own folder; it starts in C:\ (see run-pdaprint.sh).
+mkdir -p WX 'C:\' && cp ../../../../002_PDAPrint/bin/Debug/net48/WX/wx.exe WX/
 set +e
 # The windows need an X display: a free one of Xvfb's when none is set.
 X=()

@@ -51,8 +51,8 @@ namespace Tests
         {
             foreach (string bill in bills)
             {
-                Db.Exec("insert into saleday (SaleDay_BilleCode, SaleDay_SaleTime, SaleDay_UpTime) values (@p0, now() - interval 1 hour, @p1)",
-                    bill, sent.Contains(bill) ? (object)DateTime.Now.AddDays(-1) : DBNull.Value);
+                Db.Exec("insert into saleday (SaleDay_BilleCode, SaleDay_SaleTime, SaleDay_UpTime) values (@p0, @p1, @p2)",
+                    bill, DateTime.Now.AddHours(-1), sent.Contains(bill) ? (object)DateTime.Now.AddDays(-1) : DBNull.Value);
                 long id = Convert.ToInt64(Db.Scalar("select max(SaleDay_ID) from saleday"));
                 Db.Exec("insert into saledaydetaille (SaleDayDetaille_SaleDayID, SaleDay_BilleCode) values (@p0, @p1), (@p0, @p1)", id, bill);
                 Db.Exec("insert into saledaypayment (SaleDayPayMent_SaleDayID, SaleDay_BilleCode) values (@p0, @p1)", id, bill);
@@ -100,7 +100,7 @@ namespace Tests
         public void UploadSendsTheUnsentSalesAndMarksThem()
         {
             Sell(new[] { "U1", "U2", "U0" }, "U0");
-            Db.Exec("insert into receivedpay (ReceivedPay_Code) values ('R1')");
+            Db.Exec("insert into receivedpay (ReceivedPay_Code) values (@p0)", "R1");
             File.Delete(Path.Combine(FtpRoot, "DB_UP.RAR"));
             Type(Server, "UP");
 
@@ -128,7 +128,7 @@ namespace Tests
         void UploadFromAnotherShop(params string[] bills)
         {
             Sell(bills);
-            Db.Exec("insert into receivedpay (ReceivedPay_Code) values ('R9')");
+            Db.Exec("insert into receivedpay (ReceivedPay_Code) values (@p0)", "R9");
             Directory.Delete(form.MakeDBForUpload("SHOP"), true);
             File.Copy("upload/DB_SHOP.RAR", Path.Combine(FtpRoot, "DB_SHOP.rar"), true);
             Db.Reset();
@@ -138,20 +138,20 @@ namespace Tests
         public void DownloadImportsNewSalesUnderNewIds()
         {
             UploadFromAnotherShop("D1", "D2");
-            Db.Exec("insert into saleday (SaleDay_ID, SaleDay_BilleCode) values (40000, 'LOCAL')");
+            Db.Exec("insert into saleday (SaleDay_ID, SaleDay_BilleCode) values (@p0, @p1)", 40000, "LOCAL");
             Type(Server, "SHOP");
 
             Click("ManuelDownload");
 
             Assert.Equal("下载成功!", Control<Control>("StatusText2").Text);
-            DataTable sales = Db.Rows("select SaleDay_ID, SaleDay_BilleCode from saleday where SaleDay_ID > 40000 order by SaleDay_ID");
+            DataTable sales = Db.Rows("select SaleDay_ID, SaleDay_BilleCode from saleday where SaleDay_ID > @p0 order by SaleDay_ID", 40000);
             Assert.Equal(new[] { "D1", "D2" }, sales.Rows.Cast<DataRow>().Select(r => r[1].ToString()));
             foreach (DataRow sale in sales.Rows)
             {
                 Assert.Equal(2L, Db.Scalar("select count(*) from saledaydetaille where SaleDayDetaille_SaleDayID=@p0", sale[0]));
                 Assert.Equal(1L, Db.Scalar("select count(*) from saledaypayment where SaleDayPayMent_SaleDayID=@p0", sale[0]));
             }
-            Assert.Equal(1L, Db.Scalar("select count(*) from receivedpay where ReceivedPay_Code='R9'"));
+            Assert.Equal(1L, Db.Scalar("select count(*) from receivedpay where ReceivedPay_Code=@p0", "R9"));
 
             Click("ManuelDownload");
             Assert.Equal(3L, Db.Scalar("select count(*) from saleday"));
@@ -192,7 +192,7 @@ namespace Tests
 
             Assert.Equal(new[] { "NEW" }, map.Rows.Cast<DataRow>().Select(r => r["SaleDay_BilleCode"].ToString()));
             Assert.Equal(2L, Db.Scalar("select count(*) from saleday"));
-            object newId = Db.Scalar("select SaleDay_ID from saleday where SaleDay_BilleCode='NEW'");
+            object newId = Db.Scalar("select SaleDay_ID from saleday where SaleDay_BilleCode=@p0", "NEW");
             Assert.Equal(newId, map.Rows[0]["SaleDay_ID"]);
             Assert.Equal(1L, Db.Scalar("select count(*) from saledaypayment where SaleDayPayMent_SaleDayID=@p0", newId));
             Assert.Equal(3L, Db.Scalar("select count(*) from saledaydetaille"));

@@ -23,15 +23,15 @@ namespace Tests
         public PDAPrintFixture()
         {
             Db.Reset();
-            Db.Exec("insert into user (User_Code, User_Name, User_Pwd) values ('0001', '张三', '123')");
-            Db.Exec("insert into hall (Hall_Code, Hall_Name) values ('01', '大厅'), ('02', '包间')");
-            Db.Exec("insert into `table` (Table_Code, Table_HallID) values ('101', 1), ('102', 1), ('201', 2)");
-            Db.Exec("insert into emp (Emp_Code, Emp_Name) values ('08', '李四')");
-            Db.Exec("insert into stockclass (StockClass_Code, StockClass_Name) values ('1', '热菜'), ('A2', '凉菜')");
+            Db.Exec("insert into user (User_Code, User_Name, User_Pwd) values (@p0, @p1, @p2)", "0001", "张三", "123");
+            Db.Exec("insert into hall (Hall_Code, Hall_Name) values (@p0, @p1), (@p2, @p3)", "01", "大厅", "02", "包间");
+            Db.Exec("insert into `table` (Table_Code, Table_HallID) values (@p0, @p1), (@p2, @p1), (@p3, @p4)", "101", 1, "102", "201", 2);
+            Db.Exec("insert into emp (Emp_Code, Emp_Name) values (@p0, @p1)", "08", "李四");
+            Db.Exec("insert into stockclass (StockClass_Code, StockClass_Name) values (@p0, @p1), (@p2, @p3)", "1", "热菜", "A2", "凉菜");
             Db.Exec("insert into stock (Stock_Code, Stock_Name, Stock_SalePrice, Stock_Unit, Stock_StockClassID, Stock_Pinyin)"
-                + " values ('12', '宫保鸡丁', 28, '份', 1, 'gbjd'), ('B3', '拍黄瓜', 12.5, '盘', 2, 'phg')");
-            Db.Exec("insert into deletenote (DeleteNote_Text) values ('上错菜'), ('客人不要')");
-            Db.Exec("insert into message (Message_Msg) values ('不要辣'), ('多放葱')");
+                + " values (@p0, @p1, @p2, @p3, @p4, @p5), (@p6, @p7, @p8, @p9, @p10, @p11)", "12", "宫保鸡丁", 28, "份", 1, "gbjd", "B3", "拍黄瓜", 12.5, "盘", 2, "phg");
+            Db.Exec("insert into deletenote (DeleteNote_Text) values (@p0), (@p1)", "上错菜", "客人不要");
+            Db.Exec("insert into message (Message_Msg) values (@p0), (@p1)", "不要辣", "多放葱");
             Directory.CreateDirectory("PDAPrint");
             Directory.CreateDirectory(Txt);
         }
@@ -67,6 +67,34 @@ namespace Tests
             Priv.Call(form, "PrintTime_Tick", form, EventArgs.Empty);
         }
 
+        string Status()
+        {
+            return Priv.Get<Control>(form, "DCBStatus").Text;
+        }
+
+        /// <summary>Lets the window take its messages until the condition holds.</summary>
+        static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>The base station's processes: WX\wx.exe, as PDAMonitor finds them.</summary>
+        static Process[] Wx()
+        {
+            return Process.GetProcessesByName("wx");
+        }
+
+        void StartStation()
+        {
+            Button("启动点菜宝").PerformClick();
+            Until(() => Status() == "点菜宝程序启动成功。");
+        }
+
         [Fact]
         public void WindowStartsWithItsToolBarAndMonitor()
         {
@@ -74,6 +102,53 @@ namespace Tests
                 Assert.NotNull(Button(caption).Image);
             Assert.True(Priv.Get<System.Windows.Forms.Timer>(form, "PrintTime").Enabled);
             Assert.Equal("0", Priv.Get<Label>(form, "PrintTimesLabel").Text);
+        }
+
+        [Fact]
+        public void StationStartsStopsAndRegistersAgain()
+        {
+            StartStation();
+            Assert.NotEmpty(Wx());
+            Button("停止点菜宝").PerformClick();
+            Assert.Equal("点菜宝退出成功。", Status());
+            Until(() => Wx().Length == 0);
+
+            // Started again, its announcement registers it and does not replay the last command.
+            string r1 = Path.Combine(PDAPrintFixture.Txt, "R1.txt");
+            File.WriteAllText(Path.Combine(PDAPrintFixture.Txt, "T1.txt"), "DL  0001\r\n", TxtTooler.Gb2312);
+            File.Delete(r1);
+            StartStation();
+            Assert.False(File.Exists(r1));
+            Button("停止点菜宝").PerformClick();
+        }
+
+        [Fact]
+        public void TrayHidesTheWindowUntilTheIconIsDoubleClicked()
+        {
+            NotifyIcon icon = Priv.Get<NotifyIcon>(form, "notifyIcon1");
+            Button("最小化到托盘").PerformClick();
+            Assert.False(form.Visible);
+            Assert.True(icon.Visible);
+
+            Priv.Call(icon, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+            Assert.True(form.Visible);
+            Assert.False(icon.Visible);
+        }
+
+        [Fact]
+        public void CloseAsksFirstAndEndsTheStation()
+        {
+            StartStation();
+            string[] ask = { "您确认要关闭？关闭后程序将无法打印PDA端发送过来的任何文档。" };
+            Assert.Equal(ask, Dialogs.Answer(DialogResult.Cancel, () => Button("关闭").PerformClick()));
+            Assert.True(form.Visible);
+            Assert.NotEmpty(Wx());
+
+            Assert.Equal(ask, Dialogs.Answer(DialogResult.OK, () => Button("关闭").PerformClick()));
+            // Application.Exit queued a quit message: it is taken here, so that it ends no later test's dialog.
+            Application.DoEvents();
+            Assert.True(form.IsDisposed);
+            Until(() => Wx().Length == 0);
         }
 
         [Fact]
@@ -85,7 +160,7 @@ namespace Tests
             int command = Convert.ToInt32(Db.Scalar("select max(SaleCommand_ID) from salecommand"));
             foreach (int stock in new[] { 1, 2 })
                 Db.Exec("insert into salecommanddetaille (SaleCommandDetaille_SaleCommandID, SaleCommandDetaille_HallID, SaleCommandDetaille_TableID, SaleCommandDetaille_StockID,"
-                    + " SaleCommandDetaille_Price, SaleCommandDetaille_Qte, SaleCommandDetaille_Oprator, SaleCommandDetaille_TicketStatus, SaleCommandDetaille_Note) values (@p0, 1, 1, @p1, 10, 2, 1, 1, '不要辣')", command, stock);
+                    + " SaleCommandDetaille_Price, SaleCommandDetaille_Qte, SaleCommandDetaille_Oprator, SaleCommandDetaille_TicketStatus, SaleCommandDetaille_Note) values (@p0, @p1, @p1, @p2, @p3, @p4, @p1, @p1, @p5)", command, 1, stock, 10, 2, "不要辣");
             DataTable lines = ClassFactory.MainFormDbLogicHelper.SelectSaleDetaille(1, 1).Tables[0];
             ClassFactory.MainFormDbLogicHelper.PDAPrint(PDAMonitor.CDataToXml(lines), command, "chufangdan");
             ClassFactory.MainFormDbLogicHelper.PDAPrint(PDAMonitor.CDataToXml(lines), command, "cuicaidan@2@");

@@ -144,21 +144,6 @@ namespace Tests
         }
 
         [Fact]
-        public void StationStartedAgainRegistersInsteadOfReplayingTheLastCommand()
-        {
-            station.Login("0001", "123");
-            Priv.Call(station, "ChageIcoDCB");
-            station.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(i => i.Text == "停止点菜宝").PerformClick();
-            Assert.Equal("点菜宝退出成功。", Priv.Get<Control>(station, "DCBStatus").Text);
-
-            File.Delete(Path.Combine(PDAPrintFixture.Txt, "R1.txt"));
-            Message m = Message.Create(station.Handle, 0x0500, IntPtr.Zero, new IntPtr(4343));
-            Priv.Call(station, "DefWndProc", m);
-            Assert.Equal("点菜宝程序启动成功。", Priv.Get<Control>(station, "DCBStatus").Text);
-            Assert.False(File.Exists(Path.Combine(PDAPrintFixture.Txt, "R1.txt")));
-        }
-
-        [Fact]
         public void CommandsAnswerWhatStopsThem()
         {
             Assert.Equal("没有台号为：999的台。", station.Open("999", "02", "08"));
@@ -167,7 +152,7 @@ namespace Tests
             Assert.Equal("台号为：101的台已经开台，不能重复开台。", station.Open("101", "02", "08"));
             Assert.Equal("没有台号为：999的台。", station.Send("DC  0001", Station.Dish("999", "00012", "1", ""))[1]);
             Assert.Equal("102 台没有点单，不能打印。", station.Send("DYDC0001", "102    ")[1]);
-            Db.Exec("insert into salecommand (SaleCommand_HallID, SaleCommand_TableID, SaleCommand_Status) values (2, 3, 4)");
+            Db.Exec("insert into salecommand (SaleCommand_HallID, SaleCommand_TableID, SaleCommand_Status) values (@p0, @p1, @p2)", 2, 3, 4);
             Assert.Equal("201 台为停用台，不能打印。", station.Send("DYDC0001", "201    ")[1]);
         }
     }

@@ -9,22 +9,16 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
+    public enum BarDockStyle { Top }
 
-    public enum BarLinkUserDefines { None, PaintStyle }
+    public enum BarLinkUserDefines { PaintStyle }
 
-    public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
+    public enum BarItemPaintStyle { CaptionGlyph }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item)
-        {
-            Item = item;
-        }
-
-        public BarItem Item { get; private set; }
     }
 
     public class BarItem
@@ -36,7 +30,7 @@ namespace DevExpress.XtraBars
             Button.Click += delegate
             {
                 if (ItemClick != null)
-                    ItemClick(this, new ItemClickEventArgs(this));
+                    ItemClick(this, new ItemClickEventArgs());
             };
         }
 
