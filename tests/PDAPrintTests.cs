@@ -181,6 +181,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ATicketWhoseOrderIsGoneIsShownAndTakenAway()
+        {
+            foreach (string f in Directory.GetFiles("PDAPrint"))
+                File.Delete(f);
+            DataTable lines = new DataTable("t");
+            lines.Columns.Add("SaleCommandDetaille_SaleCommandID", typeof(int));
+            lines.Rows.Add(-1);
+            ClassFactory.MainFormDbLogicHelper.PDAPrint(PDAMonitor.CDataToXml(lines), -1, "chufangdan");
+
+            Tick();
+            Assert.Empty(Directory.GetFiles("PDAPrint"));
+            Assert.StartsWith("打印失败：", Priv.Get<Label>(form, "StatusText").Text);
+        }
+
+        [Fact]
         public void SyncWritesTheBaseStationFiles()
         {
             Assert.Equal(new[] { "同步结束，请到WX外部程序内进行数据传输" }, Dialogs.Answer(DialogResult.OK, () => Button("同步点菜宝数据").PerformClick()));

@@ -106,6 +106,18 @@ namespace Tests
             Assert.Equal(2, lines.Rows.Count);
             Assert.Equal(new object[] { 1, 2.0, 28.0, "多放葱", 1, 1 }, new[] { "StockID", "Qte", "Price", "Note", "Oprator", "PrintTimes" }.Select(c => lines.Rows[0]["SaleCommandDetaille_" + c]));
             Assert.Equal(new object[] { 2, 1.0, 12.5, "" }, new[] { "StockID", "Qte", "Price", "Note" }.Select(c => lines.Rows[1]["SaleCommandDetaille_" + c]));
+            Assert.Equal(new object[] { 68.5, 68.5, 0.0, 3.0 }, Db.Rows("select SaleCommand_Total, SaleCommand_TotalFinal, SaleCommand_Discout, SaleCommand_TotalQte from salecommand").Rows[0].ItemArray);
+        }
+
+        [Fact]
+        public void AnOrderThatFailsHalfwayWritesNothingAndHoldsNoLock()
+        {
+            OrderAt101();
+            Assert.StartsWith("0 服务器错误：System.FormatException", station.Send("DC  0001", Station.Dish("101", "00012", "1", ""), Station.Dish("101", "00913", "x", ""))[1]);
+            Assert.Equal(2, Lines().Rows.Count);
+
+            Assert.Equal("101 号台点菜成功。", station.Send("DC  0001", Station.Dish("101", "00913", "1", ""))[1]);
+            Assert.Equal(3, Lines().Rows.Count);
         }
 
         [Fact]
@@ -136,6 +148,7 @@ namespace Tests
         {
             OrderAt101();
             Assert.Equal("101 号台催菜成功。", station.Send("CPCC0001", "101".PadRight(7) + " 00913")[1]);
+            Assert.StartsWith("cuicaidan@2@" + Db.Scalar("select SaleCommand_ID from salecommand") + "_", Path.GetFileName(Directory.GetFiles("PDAPrint").Single()));
 
             string pdf = Printer.Print(() => Priv.Call(station, "PrintTime_Tick", station, EventArgs.Empty));
             Assert.Contains("催菜小票", pdf);
@@ -151,6 +164,11 @@ namespace Tests
             station.Open("101", "02", "08");
             Assert.Equal("台号为：101的台已经开台，不能重复开台。", station.Open("101", "02", "08"));
             Assert.Equal("没有台号为：999的台。", station.Send("DC  0001", Station.Dish("999", "00012", "1", ""))[1]);
+            Assert.Equal("102 台没有开台，不能点菜。", station.Send("DC  0001", Station.Dish("102", "00012", "1", ""))[1]);
+            Assert.Equal("102 台没有开台，不能退菜。", station.Send("TC  0001", "102".PadRight(7) + " 00012" + "1".PadLeft(7) + "1".PadLeft(11))[1]);
+            Assert.Equal("102 台没有开台，不能催菜。", station.Send("CPCC0001", "102".PadRight(7) + " 00913")[1]);
+            Assert.Equal(0, Lines().Rows.Count);
+            Assert.Empty(Directory.GetFiles("PDAPrint"));
             Assert.Equal("102 台没有点单，不能打印。", station.Send("DYDC0001", "102    ")[1]);
             Db.Exec("insert into salecommand (SaleCommand_HallID, SaleCommand_TableID, SaleCommand_Status) values (@p0, @p1, @p2)", 2, 3, 4);
             Assert.Equal("201 台为停用台，不能打印。", station.Send("DYDC0001", "201    ")[1]);

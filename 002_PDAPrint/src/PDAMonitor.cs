@@ -347,6 +347,7 @@ namespace PDAPrint
         private void DCHandle(string content)
         {
             string[] depositContentArray;
+            MySqlTransaction tran = null;
 
             try
             {
@@ -384,6 +385,13 @@ namespace PDAPrint
                             serverid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ServiceID"].ToString());
                         }
                     }
+                    else
+                    {
+                        string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
+                        TxtTooler.WriteToTxtFile(path, new string[] { @"DC   " + jizhan,
+                                                         tableid + " 台没有开台，不能点菜。"});
+                        return;
+                    }
 
                     int PrintTimes = 0;
                     DataTable dtPT = ClassFactory.MainFormDbLogicHelper.QueryListById("Mainform_SelectStockForKitchenPrintTimes", DateTime.Now, DateTime.Now, salecommid).Tables[0];
@@ -397,7 +405,7 @@ namespace PDAPrint
 
 
                     string err = "";
-                    MySqlTransaction tran = CoreLib.DataApiLayer.ShareClass.MYSqlDBHelper.UserInstance.OpenSqlTran(ref err);
+                    tran = CoreLib.DataApiLayer.ShareClass.MYSqlDBHelper.UserInstance.OpenSqlTran(ref err);
                     double Total = 0;
                     double TotalFinal = 0;
                     double Discout = 0;
@@ -427,6 +435,8 @@ namespace PDAPrint
                                     Price = double.Parse(drsr["Stock_SalePrice"].ToString());
                                 }
                                 qte = double.Parse(qty);
+                                total = Price * qte;
+                                totalfinal = Price * qte;
                                 SaleCommandDetaille scd = new SaleCommandDetaille();
                                 scd.SaleCommandDetaille_HallID = int.Parse(tablerhallcode);
                                 scd.SaleCommandDetaille_TableID = int.Parse(tablercode);
@@ -448,7 +458,7 @@ namespace PDAPrint
                                 ClassFactory.MainFormDbLogicHelper.AddSaleDetaille(scd, tran);
                                 Total += total;
                                 Discout += Discount;
-                                TotalFinal += total * totalfinal;
+                                TotalFinal += totalfinal;
                                 Qty += qte;
                                 SaleCommandModel scm = new SaleCommandModel();
                                 scm.SaleCommand_ID = salecommid;
@@ -478,6 +488,12 @@ namespace PDAPrint
                 TxtTooler.WriteToTxtFile(path3, new string[] { @"DC   " + jizhan,
 															  "0 服务器错误：" + ex.ToString() });
                 return;
+            }
+            finally
+            {
+                // Closing the connection rolls back what was not committed.
+                if (tran != null)
+                    tran.Connection.Close();
             }
         }
 		#endregion
@@ -624,6 +640,7 @@ namespace PDAPrint
 		private void TCHandle(string content)
 		{
 			string[] depositContentArray;
+			MySqlTransaction tran = null;
 
 			try
 			{
@@ -648,7 +665,7 @@ namespace PDAPrint
 					else
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
-						TxtTooler.WriteToTxtFile(path, new string[] { @"DC   " + jizhan,
+						TxtTooler.WriteToTxtFile(path, new string[] { @"TC   " + jizhan,
 														 "没有台号为：" + tableid + "的台。"});
 						return;
 					}
@@ -656,6 +673,13 @@ namespace PDAPrint
 					if (scds != null && scds.Tables[0].Rows.Count > 0)
 					{
 						salecommid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ID"].ToString());
+					}
+					else
+					{
+						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
+						TxtTooler.WriteToTxtFile(path, new string[] { @"TC   " + jizhan,
+														 tableid + " 台没有开台，不能退菜。"});
+						return;
 					}
 
 					int PrintTimes = 0;
@@ -669,7 +693,7 @@ namespace PDAPrint
 					}
 
 					string err = "";
-					MySqlTransaction tran = CoreLib.DataApiLayer.ShareClass.MYSqlDBHelper.UserInstance.OpenSqlTran(ref err);
+					tran = CoreLib.DataApiLayer.ShareClass.MYSqlDBHelper.UserInstance.OpenSqlTran(ref err);
                     string stockcode = strmsg.Substring(8, 5).Trim();
                     string qty = strmsg.Substring(13, 7).Trim();
                     string pcode = strmsg.Substring(20, 11).Trim();
@@ -726,6 +750,12 @@ namespace PDAPrint
 															  "服务器错误：" + ex.ToString()});
 				return;
 			}
+			finally
+			{
+				// Closing the connection rolls back what was not committed.
+				if (tran != null)
+					tran.Connection.Close();
+			}
 		}
 
 
@@ -768,6 +798,13 @@ namespace PDAPrint
 					{
 						salecommid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ID"].ToString());
 					}
+					else
+					{
+						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
+						TxtTooler.WriteToTxtFile(path, new string[] { @"CPCC   " + jizhan,
+														 tableid + " 台没有开台，不能催菜。"});
+						return;
+					}
 
                     string stockcode = strmsg.Substring(8, 5).Trim();
                     DataRow drsr = LookForStockByDCBCode(stockcode);
@@ -778,6 +815,7 @@ namespace PDAPrint
 						SystemModel sysmodel=new SystemModel ();
 						sysmodel.TableInfo=new TableInfo();
 						sysmodel.TableInfo.UrgeArticleID=stockid;
+						sysmodel.TableInfo.SaleCommandID=salecommid;
 						sysmodel.TableInfo.BilleTable = ClassFactory.MainFormDbLogicHelper.QueryListById("Mainform_SelectStockForKitchen", DateTime.Now, DateTime.Now, salecommid).Tables[0].DefaultView;
 							string xml = CDataToXml(sysmodel.TableInfo.BilleTable.Table);
 							xml = xml.Replace(".CF", "");
@@ -923,9 +961,10 @@ namespace PDAPrint
 		private void PrintTime_Tick(object sender, System.EventArgs e)
 		{
 			this.PrintTime.Enabled=false ;
+			FileInfo[] fs=null;
 			try
 			{
-				FileInfo[] fs=dir.GetFiles();
+				fs=dir.GetFiles();
 				if(fs.Length>0)
 				{
 
@@ -1019,8 +1058,14 @@ namespace PDAPrint
 					PrintTimesLabel.Text=PrintTimes.ToString();
 				}
 			}
-            catch
-			{}
+            catch (Exception ex)
+			{
+				// A ticket that cannot be read, or whose order is gone, is shown and taken away so that it
+				// does not hold up the others; without a printer it waits.
+				this.StatusText.Text = "打印失败：" + ex.Message;
+				if (fs != null && fs.Length > 0 && !(ex is System.Drawing.Printing.InvalidPrinterException))
+					fs[0].Delete();
+			}
 			finally
 			{
 			    this.PrintTime.Enabled=true;
