@@ -253,17 +253,8 @@ namespace DBManger
                                 DataRow drID = dtID.NewRow();
                                 drID["SaleDay_BilleCode"] = SaleDay_BilleCode;
                                 ExecuteInsert(conn, cmdInsert);
-                                // The new ID is taken as max(SaleDay_ID) after the insert, on a
-                                // separate connection. This is only right if no other writer
-                                // inserts into saleday in between.
-                                DataTable dtLastID = MySQLHelper.ExecuteDataset(conn, System.Data.CommandType.Text, "select max(SaleDay_ID) as lastID from saleday").Tables[0];
-                                if (dtLastID.Rows.Count > 0)
-                                {
-                                    drID["SaleDay_ID"] = dtLastID.Rows[0]["lastID"];
-
-                                }
-                                // The map row is added even if no ID came back, in which case
-                                // SaleDay_ID stays DBNull.
+                                // The new ID is the one the server gave this insert.
+                                drID["SaleDay_ID"] = cmdInsert.LastInsertedId;
                                 dtID.Rows.Add(drID);
                             }
                         }
@@ -926,7 +917,7 @@ namespace DBManger
             }
             catch
             {
-                throw;
+                return false;
             }
         }
 

@@ -136,7 +136,7 @@ namespace DBManger
                 {
                     MessageBoxEx.Show("分店标志编码必须填写。", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     IsMultiShop.Checked = false;
-                    ShopServerText.Focus();
+                    ShopNameText.Focus();
                     return;
                 }
             }
