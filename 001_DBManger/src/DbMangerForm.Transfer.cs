@@ -116,7 +116,7 @@ namespace DBManger
                         string sValues = "";
                         for (int i = 1; i < dt.Columns.Count; i++)
                         {
-                            string colName = dt.Columns[i].ColumnName.ToString();
+                            string colName = dt.Columns[i].ColumnName;
                             // The match is case-insensitive here, but the lookup on the next line
                             // uses the exact name receivedpay_code.
                             if (colName.ToLower() == "receivedpay_code")
@@ -224,7 +224,7 @@ namespace DBManger
                         ID = dr["saleday_id"].ToString();
                         for (int i = 1; i < dt.Columns.Count; i++)
                         {
-                            string colName = dt.Columns[i].ColumnName.ToString();
+                            string colName = dt.Columns[i].ColumnName;
                             if (colName.ToLower() == "saleday_billecode")
                             {
                                 SaleDay_BilleCode = dr["SaleDay_BilleCode"].ToString();
@@ -327,7 +327,7 @@ namespace DBManger
                         }
                         for (int i = 1; i < dt.Columns.Count; i++)
                         {
-                            string colName = dt.Columns[i].ColumnName.ToString();
+                            string colName = dt.Columns[i].ColumnName;
                             // IndexOf is a substring test on the joined column list, so an
                             // incoming column whose name is part of a longer target name also
                             // counts as present.
@@ -436,7 +436,7 @@ namespace DBManger
                         }
                         for (int i = 1; i < dt.Columns.Count; i++)
                         {
-                            string colName = dt.Columns[i].ColumnName.ToString();
+                            string colName = dt.Columns[i].ColumnName;
                             if (sColNames.IndexOf(colName) >= 0)
                             {
                                 // The detail's parent key is replaced with the local SaleDay_ID
@@ -677,7 +677,7 @@ namespace DBManger
             progressBar1.Value = Convert.ToInt32(e.BytesUploaded);
 
             // show percentage   
-            long Percertage = Convert.ToInt64((e.BytesUploaded * 100) / e.TotleBytes);
+            long Percertage = e.BytesUploaded * 100 / e.TotleBytes;
             StatusMessageText.Text = Percertage.ToString() + " % 上传中";
             StatusText.Text = "已上传 " + GetFileSize(e.BytesUploaded) + " out of " + GetFileSize(e.TotleBytes) + " (" + Percertage + "%)";
 

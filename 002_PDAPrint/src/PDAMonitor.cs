@@ -187,7 +187,7 @@ namespace PDAPrint
 						if (dr["User_Code"] != null && dr["User_Code"].ToString() != "")
 							UserCode = dr["User_Code"].ToString();
 						if (dr["User_Pwd"] != null && dr["User_Pwd"].ToString() != "")
-							UserPassword = (string)dr["User_Pwd"].ToString();
+							UserPassword = dr["User_Pwd"].ToString();
 
 
 						if (UserCode.Trim() == usercode.Trim() && UserPassword.Trim() == password.Trim())
@@ -203,7 +203,7 @@ namespace PDAPrint
 							string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 
 							TxtTooler.WriteToTxtFile(path, new string[] { @"DL   " + jizhan+" ",
-																		 "1 "+UserName.ToString()});
+																		 "1 "+UserName});
 							return;
 						}
 					}
@@ -252,9 +252,9 @@ namespace PDAPrint
 					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
 					{
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
+							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
@@ -334,7 +334,7 @@ namespace PDAPrint
 			{
 				string stockcode = "";
 				if (dr["Stock_Code"] != null && dr["Stock_Code"].ToString() != "")
-					stockcode = (string)dr["Stock_Code"].ToString();
+					stockcode = dr["Stock_Code"].ToString();
 				stockcode = MakeStockCodeForABC(stockcode);
 				stockcode = MakeStockCodeForDCB(stockcode);
 				if (stockcode == DCBCode)
@@ -365,9 +365,9 @@ namespace PDAPrint
                     if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
                     {
                         if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-                            tablercode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
+                            tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
                         if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-                            tablerhallcode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+                            tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
                     }
                     else
                     {
@@ -517,9 +517,9 @@ namespace PDAPrint
 					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
 					{
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
+							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
@@ -658,9 +658,9 @@ namespace PDAPrint
 					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
 					{
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
+							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
@@ -782,9 +782,9 @@ namespace PDAPrint
 					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
 					{
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
+							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
 						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = (string)TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
@@ -996,7 +996,7 @@ namespace PDAPrint
 							if(PrintDT.Rows[0]["Emp_ID"]!=null && PrintDT.Rows[0]["Emp_ID"].ToString ()!="")
 								tableinfo.Emp_ID=int.Parse (PrintDT.Rows[0]["Emp_ID"].ToString ());
 							if(PrintDT.Rows[0]["Emp_Name"]!=null)
-								tableinfo.Emp_Name=(string)PrintDT.Rows[0]["Emp_Name"].ToString ();
+								tableinfo.Emp_Name=PrintDT.Rows[0]["Emp_Name"].ToString ();
 
 							//台信息
 							if(PrintDT.Rows[0]["Hall_Code"]!=null)
@@ -1366,22 +1366,22 @@ namespace PDAPrint
 					string PClassCode="00";
 					
 					if(dr["Stock_Code"]!=null && dr["Stock_Code"].ToString ()!="" )
-						stockCodeDp=(string)dr["Stock_Code"].ToString ();
+						stockCodeDp=dr["Stock_Code"].ToString ();
 					if(dr["Stock_Name"]!=null && dr["Stock_Name"].ToString ()!="" )
-						stockName=(string)dr["Stock_Name"].ToString ();
+						stockName=dr["Stock_Name"].ToString ();
 					if(dr["Stock_SalePrice"]!=null && dr["Stock_SalePrice"].ToString ()!="" )
 						stockPrice=((double)dr["Stock_SalePrice"]).ToString ("0.00");
 					if(dr["Stock_Unit"]!=null && dr["Stock_Unit"].ToString ()!="" )
-						stockUnit=(string)dr["Stock_Unit"].ToString ();
+						stockUnit=dr["Stock_Unit"].ToString ();
 					if(dr["Stock_StockClassID"]!=null && dr["Stock_StockClassID"].ToString ()!="" )
 						stockClassID=dr["Stock_StockClassID"].ToString ();
 					if(dr["Stock_Pinyin"]!=null && dr["Stock_Pinyin"].ToString ()!="" )
-						Pinyin=(string)dr["Stock_Pinyin"].ToString ();
+						Pinyin=dr["Stock_Pinyin"].ToString ();
 					if(dtClass!=null&&dtClass.Select ("StockClass_ID="+stockClassID).Length>0)
 					{
 						DataRow drtem=dtClass.Select ("StockClass_ID="+stockClassID)[0];
 						if(drtem["StockClass_Code"]!=null && drtem["StockClass_Code"].ToString ()!="" )
-							PClassCode=(string)drtem["StockClass_Code"].ToString ();
+							PClassCode=drtem["StockClass_Code"].ToString ();
 					}
 
 					//5位菜号转换
@@ -1419,9 +1419,9 @@ namespace PDAPrint
 					string deptNameDp="";
 
 					if(dr["StockClass_Code"]!=null && dr["StockClass_Code"].ToString ()!="" )
-						deptCodeDp=(string)dr["StockClass_Code"].ToString ();
+						deptCodeDp=dr["StockClass_Code"].ToString ();
 					if(dr["StockClass_Name"]!=null && dr["StockClass_Name"].ToString ()!="" )
-						deptNameDp=(string)dr["StockClass_Name"].ToString ();
+						deptNameDp=dr["StockClass_Name"].ToString ();
 
 					//2为类别号转换
 					deptCodeDp=MakeStockClassCodeForABC(deptCodeDp);
@@ -1450,7 +1450,7 @@ namespace PDAPrint
 					string nameDp="";
 
 					if(dr["Message_Msg"]!=null && dr["Message_Msg"].ToString ()!="" )
-						nameDp=(string)dr["Message_Msg"].ToString ();
+						nameDp=dr["Message_Msg"].ToString ();
 					codeDp=n.ToString();
 					//3位编号转换
 					codeDp=Make3CodeForDCB(codeDp);
@@ -1477,7 +1477,7 @@ namespace PDAPrint
 					string nameDp="";
 
 					if(dr["DeleteNote_Text"]!=null && dr["DeleteNote_Text"].ToString ()!="" )
-						nameDp=(string)dr["DeleteNote_Text"].ToString ();
+						nameDp=dr["DeleteNote_Text"].ToString ();
 					codeDp=n.ToString();
 					//2位编号转换
 					codeDp=Make2CodeForDCB(codeDp);
