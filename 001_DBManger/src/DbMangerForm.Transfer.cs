@@ -525,7 +525,7 @@ namespace DBManger
             string dir = System.Environment.CurrentDirectory + "\\upload\\DB" + rm.Next(0, 999999).ToString();
             if (!Directory.Exists(dir)) //如果不存在就创建文件夹
             {
-                DirectoryInfo di = Directory.CreateDirectory(dir);
+                Directory.CreateDirectory(dir);
                 // WriteSchema keeps column types in each file so the import side can rebuild typed
                 // DataTables.
                 dtSaleDay.WriteXml(dir + "\\saleday.xml", XmlWriteMode.WriteSchema);
@@ -816,9 +816,8 @@ namespace DBManger
                 string dbFileName= MakeDBForUpload(ShopNameText.Text);
                 // This path must match the one MakeDBForUpload builds from the same shop name.
                 FileName = System.Environment.CurrentDirectory + "\\upload\\DB_" + ShopNameText.Text + ".RAR";
-                string file = FileName;
                 SetFtpClientForUpload();
-                string fileName = file.Substring(file.LastIndexOf("\\") + 1);//获得文件名
+                string fileName = FileName.Substring(FileName.LastIndexOf("\\") + 1);//获得文件名
                 // The upload is tried up to three times. The local archive is deleted only when
                 // the first try fails, and is kept after a first-try success.
                 if (!FtpClient.Upload(FileName, FtpClient.CurrentDirectory + "//" + fileName))
@@ -834,7 +833,7 @@ namespace DBManger
                     }
                     else
                     { }
-                    File.Delete(file);
+                    File.Delete(FileName);
                 }
                 // The export folder is deleted even if every upload failed. The unsent rows are
                 // still unmarked, so the next export picks them up again.

@@ -810,7 +810,6 @@ namespace PDAPrint
                     DataRow drsr = LookForStockByDCBCode(stockcode);
                     if (drsr != null)
                     {
-						DateTime dt = System.DateTime.Now;
 						int stockid = int.Parse(drsr["Stock_ID"].ToString());
 						SystemModel sysmodel=new SystemModel ();
 						sysmodel.TableInfo=new TableInfo();
@@ -853,8 +852,7 @@ namespace PDAPrint
 		/// <param name="m"></param>
         protected override void DefWndProc(ref System.Windows.Forms.Message m)
         {
-			int m_int = m.Msg;
-			switch(m_int)
+			switch(m.Msg)
 			{
 				case WM_H:
 					if (Wx_Handle == 0)
@@ -921,8 +919,7 @@ namespace PDAPrint
 					ms.Seek(0, SeekOrigin.Begin);
 					ms.Read(temp, 0, count);
 					UnicodeEncoding ucode = new UnicodeEncoding();
-					string returnValue = ucode.GetString(temp, 0, temp.Length).Trim();
-					return returnValue;
+					return ucode.GetString(temp, 0, temp.Length).Trim();
 				}
 				catch (Exception ex)
 				{
@@ -1149,7 +1146,7 @@ namespace PDAPrint
 				info.WorkingDirectory = "C:\\";
 				try
 				{
-					System.Diagnostics.Process setpage = System.Diagnostics.Process.Start(info);
+					System.Diagnostics.Process.Start(info);
 				}
 				catch(System.ComponentModel.Win32Exception ex)
 				{
