@@ -166,17 +166,17 @@ namespace PDAPrint
 		/// </summary>
 		private void LogoinHandle(string content)
 		{
-            string[] depositContentArray;
+            string[] lines;
 
 			try
 			{
-				depositContentArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+				lines = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-				if (depositContentArray.Length == 2)
+				if (lines.Length == 2)
 				{
-					string dcbcode = depositContentArray[0].Substring(4, 4).Trim();
-					string usercode = depositContentArray[1].Substring(11, 4);
-					string password = depositContentArray[1].Substring(16, depositContentArray[1].Length - 16);
+					string dcbcode = lines[0].Substring(4, 4).Trim();
+					string usercode = lines[1].Substring(11, 4);
+					string password = lines[1].Substring(16, lines[1].Length - 16);
 					string userid = "-1";
 
 					foreach (DataRow dr in UserDT.Rows)
@@ -235,74 +235,74 @@ namespace PDAPrint
 		#region 开台动作
 		private void KTHandle(string content)
 		{
-			string[] depositContentArray;
+			string[] lines;
 
 			try
 			{
-				depositContentArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+				lines = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-				if (depositContentArray.Length == 2)
+				if (lines.Length == 2)
 				{
-					string tableid = depositContentArray[1].Substring(0, 4).Trim();
-					string propleCount = depositContentArray[1].Substring(5, 2).Trim();
-					string serverid = depositContentArray[1].Substring(8, depositContentArray[1].Length - 8).Trim();
-					string tablercode = "-95";
-					string tablerhallcode = "-63";
-					string serveid = "-96";
-					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
+					string tableCode = lines[1].Substring(0, 4).Trim();
+					string propleCount = lines[1].Substring(5, 2).Trim();
+					string empCode = lines[1].Substring(8, lines[1].Length - 8).Trim();
+					string tableID = "-95";
+					string hallID = "-63";
+					string empID = "-96";
+					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'").Length > 0)
 					{
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString() != "")
+							tableID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString() != "")
+							hallID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"KT   " + jizhan,
-														 "没有台号为：" + tableid + "的台。"});
+														 "没有台号为：" + tableCode + "的台。"});
 						return;
 					}
 
-					DataTable dtcount = ClassFactory.MainFormDbLogicHelper.SelectSaleCommand(int.Parse(tablerhallcode), int.Parse(tablercode)).Tables[0];
+					DataTable dtcount = ClassFactory.MainFormDbLogicHelper.SelectSaleCommand(int.Parse(hallID), int.Parse(tableID)).Tables[0];
 					if (dtcount.Rows.Count > 0)
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"KT   " + jizhan,
-														 "台号为：" + tableid + "的台已经开台，不能重复开台。"});
+														 "台号为：" + tableCode + "的台已经开台，不能重复开台。"});
 						return;
 					}
 
-					if (serverid != "")
+					if (empCode != "")
 					{
-						if (empTable.Select("Emp_Code='" + EscapeFilterValue(serverid) + "'").Length > 0)
+						if (empTable.Select("Emp_Code='" + EscapeFilterValue(empCode) + "'").Length > 0)
 						{
-							if (empTable.Select("Emp_Code='" + EscapeFilterValue(serverid) + "'")[0]["Emp_ID"].ToString() != "")
-								serveid = empTable.Select("Emp_Code='" + EscapeFilterValue(serverid) + "'")[0]["Emp_ID"].ToString();
+							if (empTable.Select("Emp_Code='" + EscapeFilterValue(empCode) + "'")[0]["Emp_ID"].ToString() != "")
+								empID = empTable.Select("Emp_Code='" + EscapeFilterValue(empCode) + "'")[0]["Emp_ID"].ToString();
 						}
 						else
 						{
 							string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 							TxtTooler.WriteToTxtFile(path, new string[] { @"KT   " + jizhan,
-														 "没有编号为：" + serverid + "的服务员。"});
+														 "没有编号为：" + empCode + "的服务员。"});
 							return;
 						}
 					}
 
 					SaleCommandModel scd = new SaleCommandModel();
-					scd.SaleCommand_HallID = int.Parse(tablerhallcode);
+					scd.SaleCommand_HallID = int.Parse(hallID);
 					scd.SaleCommand_Note = "点菜宝开台";
 					scd.SaleCommand_PropleCount = int.Parse(propleCount);
 					scd.SaleCommand_Status = 1;
-					scd.SaleCommand_TableID = int.Parse(tablercode);
+					scd.SaleCommand_TableID = int.Parse(tableID);
 					scd.SaleCommand_Total = 0;
 					scd.SaleCommand_TotalFinal = 0;
 					scd.SaleCommand_Discout = 0;
-					scd.SaleCommand_ServiceID =int.Parse(serveid);
+					scd.SaleCommand_ServiceID =int.Parse(empID);
 					ClassFactory.MainFormDbLogicHelper.AddSaleCommand(scd);
 					string path5 = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 					TxtTooler.WriteToTxtFile(path5, new string[] { @"KT   " + jizhan,
-														 tableid + "开台成功。"});
+														 tableCode + "开台成功。"});
 					return;
 				}
 
@@ -346,37 +346,37 @@ namespace PDAPrint
 		}
         private void DCHandle(string content)
         {
-            string[] depositContentArray;
+            string[] lines;
             MySqlTransaction tran = null;
 
             try
             {
-                depositContentArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                lines = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-                if (depositContentArray.Length >= 2)
+                if (lines.Length >= 2)
                 {
-                    string dcbcode = depositContentArray[0].Substring(4, 4).Trim();
+                    string dcbcode = lines[0].Substring(4, 4).Trim();
                     int loginid = FindLogoinHashTable(dcbcode);
-                    string tableid = depositContentArray[1].Substring(0, 7).Trim();
-                    string tablercode = "-987";
-                    string tablerhallcode = "-789";
+                    string tableCode = lines[1].Substring(0, 7).Trim();
+                    string tableID = "-987";
+                    string hallID = "-789";
                     int salecommid = 0;
                     int serverid = 0;
-                    if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
+                    if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'").Length > 0)
                     {
-                        if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-                            tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
-                        if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-                            tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+                        if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString() != "")
+                            tableID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString();
+                        if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString() != "")
+                            hallID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString();
                     }
                     else
                     {
                         string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
                         TxtTooler.WriteToTxtFile(path, new string[] { @"DC   " + jizhan,
-														 "没有台号为：" + tableid + "的台。"});
+														 "没有台号为：" + tableCode + "的台。"});
                         return;
                     }
-                    DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(tablerhallcode), int.Parse(tablercode));
+                    DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(hallID), int.Parse(tableID));
                     if (scds != null && scds.Tables[0].Rows.Count > 0)
                     {
                         salecommid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ID"].ToString());
@@ -389,7 +389,7 @@ namespace PDAPrint
                     {
                         string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
                         TxtTooler.WriteToTxtFile(path, new string[] { @"DC   " + jizhan,
-                                                         tableid + " 台没有开台，不能点菜。"});
+                                                         tableCode + " 台没有开台，不能点菜。"});
                         return;
                     }
 
@@ -410,9 +410,9 @@ namespace PDAPrint
                     double TotalFinal = 0;
                     double Discout = 0;
                     double Qty = 0;
-                    for (int j = 1; j < depositContentArray.Length; j++)
+                    for (int j = 1; j < lines.Length; j++)
                     {
-                        string s = depositContentArray[j];
+                        string s = lines[j];
                         if (s.Length > 45)
                         {
                             string stockcode = s.Substring(8, 5).Trim();
@@ -438,8 +438,8 @@ namespace PDAPrint
                                 total = Price * qte;
                                 totalfinal = Price * qte;
                                 SaleCommandDetaille scd = new SaleCommandDetaille();
-                                scd.SaleCommandDetaille_HallID = int.Parse(tablerhallcode);
-                                scd.SaleCommandDetaille_TableID = int.Parse(tablercode);
+                                scd.SaleCommandDetaille_HallID = int.Parse(hallID);
+                                scd.SaleCommandDetaille_TableID = int.Parse(tableID);
                                 scd.SaleCommandDetaille_StockID = int.Parse(drsr["Stock_ID"].ToString());
                                 scd.SaleCommandDetaille_Price = Price;
                                 scd.SaleCommandDetaille_Qte = qte;
@@ -473,7 +473,7 @@ namespace PDAPrint
                     tran.Commit();
                     string path1 = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
                     TxtTooler.WriteToTxtFile(path1, new string[] { @"DC   " + jizhan,
-														 tableid + " 号台点菜成功。"});
+														 tableCode + " 号台点菜成功。"});
                     return;
                 }
 
@@ -501,34 +501,34 @@ namespace PDAPrint
 		#region 打印厨单
 		private void PrintKichenHandle(string content)
 		{
-			string[] depositContentArray;
+			string[] lines;
 
 			try
 			{
-				depositContentArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+				lines = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-				if (depositContentArray.Length == 2)
+				if (lines.Length == 2)
 				{
-					string tableid = depositContentArray[1].Substring(0, 7).Trim();
-					string tablercode = "-987";
-					string tablerhallcode = "-789";
+					string tableCode = lines[1].Substring(0, 7).Trim();
+					string tableID = "-987";
+					string hallID = "-789";
 					int salecommid = 0;
 					string SaleCommand_Status = "1";
-					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
+					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'").Length > 0)
 					{
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString() != "")
+							tableID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString() != "")
+							hallID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"DYDC   " + jizhan,
-														 "没有台号为：" + tableid + "的台。"});
+														 "没有台号为：" + tableCode + "的台。"});
 						return;
 					}
-					DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(tablerhallcode), int.Parse(tablercode));
+					DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(hallID), int.Parse(tableID));
 					if (scds != null && scds.Tables[0].Rows.Count > 0)
 					{
 						salecommid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ID"].ToString());
@@ -537,7 +537,7 @@ namespace PDAPrint
 						{
 							string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 							TxtTooler.WriteToTxtFile(path, new string[] { @"DYDC   " + jizhan,
-														 tableid + " 台为停用台，不能打印。"});
+														 tableCode + " 台为停用台，不能打印。"});
 							return;
 						}
 					}
@@ -545,11 +545,11 @@ namespace PDAPrint
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"DYDC   " + jizhan,
-														 tableid + " 台没有点单，不能打印。"});
+														 tableCode + " 台没有点单，不能打印。"});
 						return;
 					}
 
-					DataTable dt = ClassFactory.MainFormDbLogicHelper.SelectSaleDetaille(int.Parse(tablerhallcode), int.Parse(tablercode)).Tables[0];
+					DataTable dt = ClassFactory.MainFormDbLogicHelper.SelectSaleDetaille(int.Parse(hallID), int.Parse(tableID)).Tables[0];
 					if (dt != null)
 					{
 						if (dt.Rows.Count > 0)
@@ -567,7 +567,7 @@ namespace PDAPrint
 					}
 					string path1 = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 					TxtTooler.WriteToTxtFile(path1, new string[] { @"DYDC   " + jizhan,
-														 "台号：" + tableid + " 打印成功。"});
+														 "台号：" + tableCode + " 打印成功。"});
 
 					return;
 
@@ -639,37 +639,37 @@ namespace PDAPrint
 		}
 		private void TCHandle(string content)
 		{
-			string[] depositContentArray;
+			string[] lines;
 			MySqlTransaction tran = null;
 
 			try
 			{
-				depositContentArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+				lines = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                 
-				if (depositContentArray.Length >=2)
+				if (lines.Length >=2)
 				{
-					string dcbcode = depositContentArray[0].Substring(4, 4).Trim();
+					string dcbcode = lines[0].Substring(4, 4).Trim();
 					int loginid=FindLogoinHashTable (dcbcode) ;
-					string strmsg = depositContentArray[1];
-					string tableid = depositContentArray[1].Substring(0, 7).Trim();
-					string tablercode = "-987";
-					string tablerhallcode = "-789";
+					string strmsg = lines[1];
+					string tableCode = lines[1].Substring(0, 7).Trim();
+					string tableID = "-987";
+					string hallID = "-789";
 					int salecommid = 0;
-					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
+					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'").Length > 0)
 					{
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString() != "")
+							tableID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString() != "")
+							hallID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"TC   " + jizhan,
-														 "没有台号为：" + tableid + "的台。"});
+														 "没有台号为：" + tableCode + "的台。"});
 						return;
 					}
-					DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(tablerhallcode), int.Parse(tablercode));
+					DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(hallID), int.Parse(tableID));
 					if (scds != null && scds.Tables[0].Rows.Count > 0)
 					{
 						salecommid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ID"].ToString());
@@ -678,7 +678,7 @@ namespace PDAPrint
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"TC   " + jizhan,
-														 tableid + " 台没有开台，不能退菜。"});
+														 tableCode + " 台没有开台，不能退菜。"});
 						return;
 					}
 
@@ -713,8 +713,8 @@ namespace PDAPrint
                                 }
                                 qte = double.Parse(qty);
                                 SaleCommandDetaille scd = new SaleCommandDetaille();
-                                scd.SaleCommandDetaille_HallID = int.Parse(tablerhallcode);
-                                scd.SaleCommandDetaille_TableID = int.Parse(tablercode);
+                                scd.SaleCommandDetaille_HallID = int.Parse(hallID);
+                                scd.SaleCommandDetaille_TableID = int.Parse(tableID);
                                 scd.SaleCommandDetaille_StockID = int.Parse(drsr["Stock_ID"].ToString());
                                 scd.SaleCommandDetaille_Price = Price;
                                 scd.SaleCommandDetaille_Qte = -1 * qte;
@@ -734,7 +734,7 @@ namespace PDAPrint
                     tran.Commit();
                     string path1 = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
                     TxtTooler.WriteToTxtFile(path1, new string[] { @"TC   " + jizhan,
-					                                               tableid + " 号台退菜成功。"});
+					                                               tableCode + " 号台退菜成功。"});
 					return;
 				}
 
@@ -764,36 +764,36 @@ namespace PDAPrint
 		#region 催菜动作
 		private void CPCCHandle(string content)
 		{
-            string[] depositContentArray;
+            string[] lines;
 
 			try
 			{
-				depositContentArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+				lines = content.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-				if (depositContentArray.Length >= 2)
+				if (lines.Length >= 2)
 				{
-					string dcbcode = depositContentArray[0].Substring(4, 4).Trim();
+					string dcbcode = lines[0].Substring(4, 4).Trim();
 					int loginid=FindLogoinHashTable (dcbcode) ;
-					string strmsg = depositContentArray[1];
-					string tableid = depositContentArray[1].Substring(0, 7).Trim();
-					string tablercode = "-987";
-					string tablerhallcode = "-789";
+					string strmsg = lines[1];
+					string tableCode = lines[1].Substring(0, 7).Trim();
+					string tableID = "-987";
+					string hallID = "-789";
 					int salecommid = 0;
-					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'").Length > 0)
+					if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'").Length > 0)
 					{
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString() != "")
-							tablercode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_ID"].ToString();
-						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString() != "")
-							tablerhallcode = TableDT.Select("Table_Code='" + EscapeFilterValue(tableid) + "'")[0]["Table_HallID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString() != "")
+							tableID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_ID"].ToString();
+						if (TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString() != "")
+							hallID = TableDT.Select("Table_Code='" + EscapeFilterValue(tableCode) + "'")[0]["Table_HallID"].ToString();
 					}
 					else
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"CPCC   " + jizhan,
-														 "没有台号为：" + tableid + "的台。"});
+														 "没有台号为：" + tableCode + "的台。"});
 						return;
 					}
-					DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(tablerhallcode), int.Parse(tablercode));
+					DataSet scds = ClassFactory.FinanceListHelper.QueryListByIdArray("Salecommand_SelectCommandIDForomHallAndTable", int.Parse(hallID), int.Parse(tableID));
 					if (scds != null && scds.Tables[0].Rows.Count > 0)
 					{
 						salecommid = int.Parse(scds.Tables[0].Rows[0]["SaleCommand_ID"].ToString());
@@ -802,7 +802,7 @@ namespace PDAPrint
 					{
 						string path = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 						TxtTooler.WriteToTxtFile(path, new string[] { @"CPCC   " + jizhan,
-														 tableid + " 台没有开台，不能催菜。"});
+														 tableCode + " 台没有开台，不能催菜。"});
 						return;
 					}
 
@@ -824,7 +824,7 @@ namespace PDAPrint
 					}
 					string path1 = System.Windows.Forms.Application.StartupPath + @"\WX\TXT\R1.txt";
 					TxtTooler.WriteToTxtFile(path1, new string[] { @"CPCC   " + jizhan,
-														 tableid + " 号台催菜成功。"});
+														 tableCode + " 号台催菜成功。"});
 
 					return;
 
@@ -863,34 +863,34 @@ namespace PDAPrint
 					}
 					else
 					{
-						string deposito = TxtTooler.ReadFromTxtFile(System.Windows.Forms.Application.StartupPath + @"\WX\TXT\T1.txt");
-						this.DCBMsg.Text = deposito;
+						string content = TxtTooler.ReadFromTxtFile(System.Windows.Forms.Application.StartupPath + @"\WX\TXT\T1.txt");
+						this.DCBMsg.Text = content;
 
-						string dcbcomm = deposito.Length >= 4 ? deposito.Substring (0,4) : deposito;
+						string dcbcomm = content.Length >= 4 ? content.Substring (0,4) : content;
 						dcbcomm=dcbcomm.Trim ();
 						if (dcbcomm == "DL")
 						{
-							LogoinHandle (deposito);
+							LogoinHandle (content);
 						}
 						else if (dcbcomm == "KT")
 						{
-							KTHandle (deposito);
+							KTHandle (content);
 						}
 						else if (dcbcomm == "DC")
 						{
-							DCHandle (deposito);
+							DCHandle (content);
 						}
 						else if (dcbcomm == "DYDC")
 						{
-							PrintKichenHandle (deposito);
+							PrintKichenHandle (content);
 						}
 						else if (dcbcomm == "TC")
 						{
-							TCHandle (deposito);
+							TCHandle (content);
 						}
 						else if (dcbcomm == "CPCC")
 						{
-							CPCCHandle (deposito);
+							CPCCHandle (content);
 						}
 						SendMessage (Wx_Handle, WM_H, this.Handle.ToInt32 (),this.Handle.ToInt32 ());
 					}
