@@ -123,7 +123,7 @@ namespace DBManger
                             {
                                 SaleDay_BilleCode = dr["receivedpay_code"].ToString();
                             }
-                            object row = dr[colName];
+                            object cell = dr[colName];
                             string type = dt.Columns[i].DataType.ToString();
                             // Strings are always sent as text, so an empty string stays empty rather
                             // than becoming NULL. Dates go as values, and a missing one as NULL;
@@ -131,14 +131,14 @@ namespace DBManger
                             // connection string.
                             if (type == "System.String")
                             {
-                                sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
+                                sValues = sValues + AddInsertParameter(cmdInsert, cell.ToString()) + ",";
                             }
                             else
                             {
                                 // Other types whose text is empty are sent as NULL. For example, a
                                 // DBNull decimal has ToString() equal to "", so it goes in as
                                 // NULL.
-                                object value = row.ToString() == "" ? (object)DBNull.Value : row;
+                                object value = cell.ToString() == "" ? (object)DBNull.Value : cell;
                                 sValues = sValues + AddInsertParameter(cmdInsert, value) + ",";
                             }
                         }
@@ -229,15 +229,15 @@ namespace DBManger
                             {
                                 SaleDay_BilleCode = dr["SaleDay_BilleCode"].ToString();
                             }
-                            object row = dr[colName];
+                            object cell = dr[colName];
                             string type = dt.Columns[i].DataType.ToString();
                             if (type == "System.String")
                             {
-                                sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
+                                sValues = sValues + AddInsertParameter(cmdInsert, cell.ToString()) + ",";
                             }
                             else
                             {
-                                object value = row.ToString() == "" ? (object)DBNull.Value : row;
+                                object value = cell.ToString() == "" ? (object)DBNull.Value : cell;
                                 sValues = sValues + AddInsertParameter(cmdInsert, value) + ",";
                             }
                         }
@@ -341,16 +341,16 @@ namespace DBManger
                                     sValues = sValues + SaleDay_ID + ",";
                                     continue;
                                 }
-                                object row = dr[colName];
+                                object cell = dr[colName];
                                 string type = dt.Columns[i].DataType.ToString();
                                 if (type == "System.String")
                                 {
 
-                                    sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
+                                    sValues = sValues + AddInsertParameter(cmdInsert, cell.ToString()) + ",";
                                 }
                                 else
                                 {
-                                    object value = row.ToString() == "" ? (object)DBNull.Value : row;
+                                    object value = cell.ToString() == "" ? (object)DBNull.Value : cell;
                                     sValues = sValues + AddInsertParameter(cmdInsert, value) + ",";
                                 }
                             }
@@ -446,15 +446,15 @@ namespace DBManger
                                     sValues = sValues + SaleDay_ID + ",";
                                     continue;
                                 }
-                                object row = dr[colName];
+                                object cell = dr[colName];
                                 string type = dt.Columns[i].DataType.ToString();
                                 if (type == "System.String")
                                 {
-                                    sValues = sValues + AddInsertParameter(cmdInsert, row.ToString()) + ",";
+                                    sValues = sValues + AddInsertParameter(cmdInsert, cell.ToString()) + ",";
                                 }
                                 else
                                 {
-                                    object value = row.ToString() == "" ? (object)DBNull.Value : row;
+                                    object value = cell.ToString() == "" ? (object)DBNull.Value : cell;
                                     sValues = sValues + AddInsertParameter(cmdInsert, value) + ",";
                                 }
                             }
@@ -677,9 +677,9 @@ namespace DBManger
             progressBar1.Value = Convert.ToInt32(e.BytesUploaded);
 
             // show percentage   
-            long Percertage = e.BytesUploaded * 100 / e.TotleBytes;
-            StatusMessageText.Text = Percertage.ToString() + " % 上传中";
-            StatusText.Text = "已上传 " + GetFileSize(e.BytesUploaded) + " out of " + GetFileSize(e.TotleBytes) + " (" + Percertage + "%)";
+            long Percentage = e.BytesUploaded * 100 / e.TotleBytes;
+            StatusMessageText.Text = Percentage.ToString() + " % 上传中";
+            StatusText.Text = "已上传 " + GetFileSize(e.BytesUploaded) + " out of " + GetFileSize(e.TotleBytes) + " (" + Percentage + "%)";
 
         }
         public void FtpClient_OnUploadCompleted(object sender, UploadCompletedArgs e)
